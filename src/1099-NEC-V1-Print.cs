@@ -1,4 +1,3 @@
-using FireFormCode;
 using FireFormData.Forms2023;
 using FireFormInterfaces;
 using FireFormInterfaces.Forms2023;
