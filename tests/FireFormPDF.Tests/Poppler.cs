@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 namespace FireFormPDF.Tests
@@ -30,6 +31,16 @@ namespace FireFormPDF.Tests
         public static int Pages(string pdf)
         {
             return int.Parse(Regex.Match(Run("pdfinfo", pdf), @"Pages:\s+(\d+)").Groups[1].Value);
+        }
+
+        /// <summary>
+        /// The left and lower edges of the word's first occurrence, in points from the page's
+        /// top left.
+        /// </summary>
+        public static (double Left, double Bottom) Position(string pdf, string word)
+        {
+            Match match = Regex.Match(Run("pdftotext", "-bbox", pdf, "-"), "xMin=\"([\\d.]+)\" yMin=\"[\\d.]+\" xMax=\"[\\d.]+\" yMax=\"([\\d.]+)\">" + word + "<");
+            return (double.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture), double.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture));
         }
 
         public static bool HasForm(string pdf)
