@@ -20,7 +20,7 @@ namespace FireFormPDF.Forms2023
 	public class Print_5111_1099NEC_2023_CopyB_Backer : IPrint
 	{
 		public const string RESOURCE_NAME = "295edeed-7ac9-4017-b46d-299f909441c7";
-		public const int FORMS_PER_PAGE = 0;
+		public const int FORMS_PER_PAGE = 3;
 
 		/// <summary>
 		/// Keeps only the inputs that implement I_1099_NEC, in input order. Anything else is

@@ -10,23 +10,23 @@ namespace FireFormPDF.Tests
     public class LayoutTests
     {
         /// <summary>
-        /// Every layout, with the FormKind that repeats one recipient on a page and the PrintType
+        /// Every layout, with the number of form slots on its template page, the FormKind that repeats one recipient on a page and the PrintType
         /// that flattens its fields.
         /// </summary>
-        public static TheoryData<Type, FormKindEnum, PrintTypeEnum> Layouts => new TheoryData<Type, FormKindEnum, PrintTypeEnum>
+        public static TheoryData<Type, int, FormKindEnum, PrintTypeEnum> Layouts => new TheoryData<Type, int, FormKindEnum, PrintTypeEnum>
         {
-            { typeof(Print_5110_1099NEC_2022_CopyA_Output), FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
-            { typeof(Print_5110_1099NEC_2023_CopyA_Output), FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
-            { typeof(Print_5111_1099NEC_2023_CopyB_Output), FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
-            { typeof(Print_5112_1099NEC_2023_CopyC_Output), FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
-            { typeof(Print_1099_NEC_CopyB_Copy2_WthInstrctns_2022), FormKindEnum.Recipient, PrintTypeEnum.Original },
-            { typeof(Print_5112_1099NEC_2022_CopyC_Output), FormKindEnum.Recipient, PrintTypeEnum.Original },
-            { typeof(Print_5112_1099NEC_2023_Copy1_FrVwing), FormKindEnum.Recipient, PrintTypeEnum.Original },
-            { typeof(Print_5112_1099NEC_2023_Copy2_FrVwing), FormKindEnum.Recipient, PrintTypeEnum.Original },
-            { typeof(Print_5111_1099NEC_2022_CopyB_Output), FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
-            { typeof(Print_1099_NEC_CopyB_Copy2_WthInstrctns_2023), FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
-            { typeof(Print_5111_1099NEC_2023_CopyB_Backer), FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
-            { typeof(Print_5112_1099NEC_2023_CopyC_Backer_FrVwing), FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
+            { typeof(Print_5110_1099NEC_2022_CopyA_Output), 3, FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
+            { typeof(Print_5110_1099NEC_2023_CopyA_Output), 3, FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
+            { typeof(Print_5111_1099NEC_2023_CopyB_Output), 3, FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
+            { typeof(Print_5112_1099NEC_2023_CopyC_Output), 3, FormKindEnum.Copy, PrintTypeEnum.FIRECYCLE },
+            { typeof(Print_1099_NEC_CopyB_Copy2_WthInstrctns_2022), 2, FormKindEnum.Recipient, PrintTypeEnum.Original },
+            { typeof(Print_5112_1099NEC_2022_CopyC_Output), 3, FormKindEnum.Recipient, PrintTypeEnum.Original },
+            { typeof(Print_5112_1099NEC_2023_Copy1_FrVwing), 1, FormKindEnum.Recipient, PrintTypeEnum.Original },
+            { typeof(Print_5112_1099NEC_2023_Copy2_FrVwing), 1, FormKindEnum.Recipient, PrintTypeEnum.Original },
+            { typeof(Print_5111_1099NEC_2022_CopyB_Output), 3, FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
+            { typeof(Print_1099_NEC_CopyB_Copy2_WthInstrctns_2023), 2, FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
+            { typeof(Print_5111_1099NEC_2023_CopyB_Backer), 3, FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
+            { typeof(Print_5112_1099NEC_2023_CopyC_Backer_FrVwing), 1, FormKindEnum.SameRecipientOnePage, PrintTypeEnum.Original },
         };
 
         static readonly string[] Payers = { "Alpha", "Bravo", "Charlie", "Delta" };
@@ -41,11 +41,6 @@ namespace FireFormPDF.Tests
         static string Amount(int i)
         {
             return (1000.5m * (i + 1)).ToString("N2", CultureInfo.InvariantCulture);
-        }
-
-        static int FormsPerPage(Type layout)
-        {
-            return (int)layout.GetField("FORMS_PER_PAGE").GetValue(null);
         }
 
         /// <summary>
@@ -69,9 +64,8 @@ namespace FireFormPDF.Tests
 
         [Theory]
         [MemberData(nameof(Layouts))]
-        public void PrintToPDF_ShowsEachFormInItsOwnSlot(Type layout, FormKindEnum repeating, PrintTypeEnum flattening)
+        public void PrintToPDF_ShowsEachFormInItsOwnSlot(Type layout, int slots, FormKindEnum repeating, PrintTypeEnum flattening)
         {
-            int slots = Math.Max(FormsPerPage(layout), 1);
             string pdf = ToPdf(layout, Forms(3), new PrintParameters { FormKind = Packing(repeating) });
 
             Assert.Equal((3 + slots - 1) / slots, Poppler.Pages(pdf));
@@ -86,9 +80,8 @@ namespace FireFormPDF.Tests
 
         [Theory]
         [MemberData(nameof(Layouts))]
-        public void Packing_StartsANewPageWhenTheSlotsAreFull(Type layout, FormKindEnum repeating, PrintTypeEnum flattening)
+        public void Packing_StartsANewPageWhenTheSlotsAreFull(Type layout, int slots, FormKindEnum repeating, PrintTypeEnum flattening)
         {
-            int slots = Math.Max(FormsPerPage(layout), 1);
             string pdf = ToPdf(layout, Forms(slots + 1), new PrintParameters { FormKind = Packing(repeating) });
 
             Assert.Equal(2, Poppler.Pages(pdf));
@@ -101,10 +94,8 @@ namespace FireFormPDF.Tests
 
         [Theory]
         [MemberData(nameof(Layouts))]
-        public void OwnFormKind_GivesEachRecipientAPageWithEverySlotFilled(Type layout, FormKindEnum repeating, PrintTypeEnum flattening)
+        public void OwnFormKind_GivesEachRecipientAPageWithEverySlotFilled(Type layout, int slots, FormKindEnum repeating, PrintTypeEnum flattening)
         {
-            int copies = FormsPerPage(layout);
-            int slots = Math.Max(copies, 1);
             string pdf = ToPdf(layout, Forms(2), new PrintParameters { FormKind = repeating });
 
             Assert.Equal(2, Poppler.Pages(pdf));
@@ -113,7 +104,7 @@ namespace FireFormPDF.Tests
                 for (int slot = 1; slot <= slots; slot++)
                 {
                     string text = Poppler.Text(pdf, page, slot, slots);
-                    Assert.Equal(slot <= copies, text.Contains(Payers[page - 1] + " Co"));
+                    Assert.Contains(Payers[page - 1] + " Co", text);
                     Assert.DoesNotContain(Payers[2 - page] + " Co", text);
                 }
             }
@@ -121,9 +112,8 @@ namespace FireFormPDF.Tests
 
         [Theory]
         [MemberData(nameof(Layouts))]
-        public void DefaultData_IsFilteredBySlotWhenPackingAndWholeWhenRepeating(Type layout, FormKindEnum repeating, PrintTypeEnum flattening)
+        public void DefaultData_IsFilteredBySlotWhenPackingAndWholeWhenRepeating(Type layout, int slots, FormKindEnum repeating, PrintTypeEnum flattening)
         {
-            int copies = FormsPerPage(layout);
             List<FieldData> defaults = new List<FieldData>
             {
                 new FieldData { Name = "Void1", Value = "VOIDED" },
@@ -135,13 +125,13 @@ namespace FireFormPDF.Tests
             Assert.DoesNotContain("CORRECTED", packed);
 
             string repeated = Poppler.Text(ToPdf(layout, Forms(1), new PrintParameters { FormKind = repeating, DefaultData = defaults }), 1);
-            Assert.Equal(copies >= 1, repeated.Contains("VOIDED"));
-            Assert.Equal(copies >= 2, repeated.Contains("CORRECTED"));
+            Assert.Contains("VOIDED", repeated);
+            Assert.Equal(slots >= 2, repeated.Contains("CORRECTED"));
         }
 
         [Theory]
         [MemberData(nameof(Layouts))]
-        public void PrintType_FlattensTheFieldsAndIsDraft_StampsEveryPage(Type layout, FormKindEnum repeating, PrintTypeEnum flattening)
+        public void PrintType_FlattensTheFieldsAndIsDraft_StampsEveryPage(Type layout, int slots, FormKindEnum repeating, PrintTypeEnum flattening)
         {
             string flat = ToPdf(layout, Forms(2), new PrintParameters { FormKind = repeating, PrintType = flattening, IsDraft = true });
             Assert.False(Poppler.HasForm(flat));
@@ -149,7 +139,7 @@ namespace FireFormPDF.Tests
             {
                 Assert.Contains("DRAFT", Poppler.Text(flat, page));
             }
-            Assert.Equal(FormsPerPage(layout) >= 1, Poppler.Text(flat, 1).Contains("Alpha Co"));
+            Assert.Contains("Alpha Co", Poppler.Text(flat, 1));
 
             PrintTypeEnum other = flattening == PrintTypeEnum.Original ? PrintTypeEnum.FIRECYCLE : PrintTypeEnum.Original;
             string fillable = ToPdf(layout, Forms(2), new PrintParameters { FormKind = repeating, PrintType = other });
@@ -159,7 +149,7 @@ namespace FireFormPDF.Tests
 
         [Theory]
         [MemberData(nameof(Layouts))]
-        public void AListWithoutA1099NEC_IsRefused(Type layout, FormKindEnum repeating, PrintTypeEnum flattening)
+        public void AListWithoutA1099NEC_IsRefused(Type layout, int slots, FormKindEnum repeating, PrintTypeEnum flattening)
         {
             IPrint print = (IPrint)Activator.CreateInstance(layout);
             List<object> others = new List<object> { "1099-NEC", 1099 };
