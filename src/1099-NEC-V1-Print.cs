@@ -74,15 +74,17 @@ namespace FireFormPDF.Forms2023 {
             }
             // GetTempFileName creates an empty file on disk, which Save then writes to.
             string tmpFile = Path.GetTempFileName();
-            gen.Save(tmpFile);
+            try {
+                gen.Save(tmpFile);
 
-            // The file is read fully into memory so it can be deleted before returning. The caller
-            // receives the stream and is responsible for disposing it.
-            MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
-            stream.Position = 0;
-
-            File.Delete(tmpFile);
-            return stream;
+                // The file is read fully into memory so it can be deleted before returning. The caller
+                // receives the stream and is responsible for disposing it.
+                MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
+                stream.Position = 0;
+                return stream;
+            } finally {
+                File.Delete(tmpFile);
+            }
         }
 
         public void Print(List<object> forms, PrintParameters parameters) {
@@ -243,13 +245,15 @@ namespace FireFormPDF.Forms2023 {
                 gen.ApplyDataToPage(pageData);
             }
             string tmpFile = Path.GetTempFileName();
-            gen.Save(tmpFile);
+            try {
+                gen.Save(tmpFile);
 
-            MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
-            stream.Position = 0;
-
-            File.Delete(tmpFile);
-            return stream;
+                MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
+                stream.Position = 0;
+                return stream;
+            } finally {
+                File.Delete(tmpFile);
+            }
         }
 
         public void Print(List<object> forms, PrintParameters parameters) {
@@ -393,13 +397,15 @@ namespace FireFormPDF.Forms2023 {
                 gen.ApplyDataToPage(pageData);
             }
             string tmpFile = Path.GetTempFileName();
-            gen.Save(tmpFile);
+            try {
+                gen.Save(tmpFile);
 
-            MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
-            stream.Position = 0;
-
-            File.Delete(tmpFile);
-            return stream;
+                MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
+                stream.Position = 0;
+                return stream;
+            } finally {
+                File.Delete(tmpFile);
+            }
         }
 
         public void Print(List<object> forms, PrintParameters parameters) {
@@ -541,13 +547,15 @@ namespace FireFormPDF.Forms2023 {
                 gen.ApplyDataToPage(pageData);
             }
             string tmpFile = Path.GetTempFileName();
-            gen.Save(tmpFile);
+            try {
+                gen.Save(tmpFile);
 
-            MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
-            stream.Position = 0;
-
-            File.Delete(tmpFile);
-            return stream;
+                MemoryStream stream = new MemoryStream(File.ReadAllBytes(tmpFile));
+                stream.Position = 0;
+                return stream;
+            } finally {
+                File.Delete(tmpFile);
+            }
         }
 
         public void Print(List<object> forms, PrintParameters parameters) {

@@ -57,13 +57,18 @@ namespace FireFormPDF.Forms2023
 			// The generator writes to a file. Its bytes are copied into memory so the temp file
 			// can be deleted before returning, and the caller holds only the stream.
 			var tempFile = Path.GetTempFileName();
-			generator.Save(tempFile);
-			MemoryStream ms = new MemoryStream(File.ReadAllBytes(tempFile));
-			// Callers read the returned stream from its start.
-			ms.Position = 0;
-			File.Delete(tempFile);
-
-			return ms;
+			try
+			{
+				generator.Save(tempFile);
+				MemoryStream ms = new MemoryStream(File.ReadAllBytes(tempFile));
+				// Callers read the returned stream from its start.
+				ms.Position = 0;
+				return ms;
+			}
+			finally
+			{
+				File.Delete(tempFile);
+			}
 		}
 
 		public void Print(List<object> forms, PrintParameters parameters)

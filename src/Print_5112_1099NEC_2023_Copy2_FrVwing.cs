@@ -83,11 +83,17 @@ namespace FireFormPDF.Forms2023
             // The PDF is saved to a temp file, read fully into memory and then deleted. The
             // returned stream therefore depends on nothing left on disk.
             string filename = Path.GetTempFileName();
-            generate.Save(filename);
-            MemoryStream memoryStream = new MemoryStream(File.ReadAllBytes(filename));
-            memoryStream.Position = 0;
-            File.Delete(filename);
-            return memoryStream;
+            try
+            {
+                generate.Save(filename);
+                MemoryStream memoryStream = new MemoryStream(File.ReadAllBytes(filename));
+                memoryStream.Position = 0;
+                return memoryStream;
+            }
+            finally
+            {
+                File.Delete(filename);
+            }
         }
 
         public void Print(List<object> forms, PrintParameters parameters)
