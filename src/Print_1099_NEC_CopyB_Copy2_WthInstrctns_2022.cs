@@ -61,10 +61,9 @@ namespace FireFormPDF.Forms2023
 
             foreach (I_1099_NEC item in operables)
             {
-                I_1099_NEC converted = (I_1099_NEC)item;
                 // ToFieldData is called on the concrete _1099_NEC class, so every extracted item
                 // is expected to be that type.
-                _1099_NEC converted_item = converted as _1099_NEC;
+                _1099_NEC converted_item = item as _1099_NEC;
                 List<FieldData> frmData = converted_item.ToFieldData();
 
                 data.Add(frmData);
@@ -109,8 +108,7 @@ namespace FireFormPDF.Forms2023
 
             foreach (I_1099_NEC item in operables)
             {
-                I_1099_NEC converted = (I_1099_NEC)item;
-                _1099_NEC converted_item = converted as _1099_NEC;
+                _1099_NEC converted_item = item as _1099_NEC;
                 List<FieldData> frmData = converted_item.ToFieldData();
 
                 data.Add(frmData);
