@@ -73,7 +73,7 @@ namespace FireFormPDF.Forms2023
             List<List<FieldData>> forms_filled = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
             var assembly = Assembly.GetExecutingAssembly();
             Stream resource = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate generate = new Generate(resource, parameters.IsDraft, parameters.PrintType == 0);
+            Generate generate = new Generate(resource, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Original);
             foreach (var page_data in forms_filled)
             {
                 generate.ApplyDataToPage(page_data);
@@ -116,7 +116,7 @@ namespace FireFormPDF.Forms2023
             List<List<FieldData>> forms_filled = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
             var assembly = Assembly.GetExecutingAssembly();
             Stream resource = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate generate = new Generate(resource, parameters.IsDraft, parameters.PrintType == 0);
+            Generate generate = new Generate(resource, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Original);
             foreach (var page_data in forms_filled)
             {
                 generate.ApplyDataToPage(page_data);
