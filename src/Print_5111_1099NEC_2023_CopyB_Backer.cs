@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using FireFormData;
 using FireFormData.Forms2023;
 using FireFormInterfaces;
 using FireFormInterfaces.Forms2023;

@@ -3,7 +3,6 @@ using FireFormInterfaces;
 using FireFormInterfaces.Forms2023;
 using System;
 using System.Collections.Generic;
-using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
