@@ -127,12 +127,12 @@ namespace FireFormPDF.Forms2023 {
 
             //Fill all the forms with the same data for the same recipient
             if (sameRecipientPerPage) {
-                foreach (List<FieldData> recipiendData in data) {
+                foreach (List<FieldData> recipientData in data) {
                     List<FieldData> pageData = new List<FieldData>();
                     // One page per recipient. With three slots, the recipient's fields are added
                     // three times, suffixed 1, 2 and 3.
                     for (int i = 1; i <= numberOfFormsPerPage; i++) {
-                        foreach (FieldData field in recipiendData) {
+                        foreach (FieldData field in recipientData) {
                             FieldData newField = field.Clone();
                             if (newField.Name.Contains("#")) {
                                 newField.Name = newField.Name + i;
@@ -154,8 +154,8 @@ namespace FireFormPDF.Forms2023 {
                 // numberOfFormsPerPage.
                 int formNo = 1;
                 List<FieldData> pageData = new List<FieldData>();
-                foreach (List<FieldData> recipiendData in data) {
-                    foreach (FieldData field in recipiendData) {
+                foreach (List<FieldData> recipientData in data) {
+                    foreach (FieldData field in recipientData) {
                         FieldData newField = field.Clone();
                         if (newField.Name.Contains("#")) {
                             newField.Name = newField.Name + formNo;
@@ -294,10 +294,10 @@ namespace FireFormPDF.Forms2023 {
 
             //Fill all the forms with the same data for the same recipient
             if (sameRecipientPerPage) {
-                foreach (List<FieldData> recipiendData in data) {
+                foreach (List<FieldData> recipientData in data) {
                     List<FieldData> pageData = new List<FieldData>();
                     for (int i = 1; i <= numberOfFormsPerPage; i++) {
-                        foreach (FieldData field in recipiendData) {
+                        foreach (FieldData field in recipientData) {
                             FieldData newField = field.Clone();
                             if (newField.Name.Contains("#")) {
                                 newField.Name = newField.Name + i;
@@ -314,8 +314,8 @@ namespace FireFormPDF.Forms2023 {
             else {
                 int formNo = 1;
                 List<FieldData> pageData = new List<FieldData>();
-                foreach (List<FieldData> recipiendData in data) {
-                    foreach (FieldData field in recipiendData) {
+                foreach (List<FieldData> recipientData in data) {
+                    foreach (FieldData field in recipientData) {
                         FieldData newField = field.Clone();
                         if (newField.Name.Contains("#")) {
                             newField.Name = newField.Name + formNo;
@@ -445,10 +445,10 @@ namespace FireFormPDF.Forms2023 {
 
             //Fill all the forms with the same data for the same recipient
             if (sameRecipientPerPage) {
-                foreach (List<FieldData> recipiendData in data) {
+                foreach (List<FieldData> recipientData in data) {
                     List<FieldData> pageData = new List<FieldData>();
                     for (int i = 1; i <= numberOfFormsPerPage; i++) {
-                        foreach (FieldData field in recipiendData) {
+                        foreach (FieldData field in recipientData) {
                             FieldData newField = field.Clone();
                             if (newField.Name.Contains("#")) {
                                 newField.Name = newField.Name + i;
@@ -465,8 +465,8 @@ namespace FireFormPDF.Forms2023 {
             else {
                 int formNo = 1;
                 List<FieldData> pageData = new List<FieldData>();
-                foreach (List<FieldData> recipiendData in data) {
-                    foreach (FieldData field in recipiendData) {
+                foreach (List<FieldData> recipientData in data) {
+                    foreach (FieldData field in recipientData) {
                         FieldData newField = field.Clone();
                         if (newField.Name.Contains("#")) {
                             newField.Name = newField.Name + formNo;
@@ -595,10 +595,10 @@ namespace FireFormPDF.Forms2023 {
 
             //Fill all the forms with the same data for the same recipient
             if (sameRecipientPerPage) {
-                foreach (List<FieldData> recipiendData in data) {
+                foreach (List<FieldData> recipientData in data) {
                     List<FieldData> pageData = new List<FieldData>();
                     for (int i = 1; i <= numberOfFormsPerPage; i++) {
-                        foreach (FieldData field in recipiendData) {
+                        foreach (FieldData field in recipientData) {
                             FieldData newField = field.Clone();
                             if (newField.Name.Contains("#")) {
                                 newField.Name = newField.Name + i;
@@ -615,8 +615,8 @@ namespace FireFormPDF.Forms2023 {
             else {
                 int formNo = 1;
                 List<FieldData> pageData = new List<FieldData>();
-                foreach (List<FieldData> recipiendData in data) {
-                    foreach (FieldData field in recipiendData) {
+                foreach (List<FieldData> recipientData in data) {
+                    foreach (FieldData field in recipientData) {
                         FieldData newField = field.Clone();
                         if (newField.Name.Contains("#")) {
                             newField.Name = newField.Name + formNo;
